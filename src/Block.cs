@@ -13,3 +13,9 @@ public class Block : MonoBehaviour
     /// </summary>
     public GameObject HintBlock;
 }
+
+public enum BlockType
+{
+    Usable,
+    NotUsable
+}

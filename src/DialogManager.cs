@@ -31,9 +31,8 @@ public class DialogManager : MonoBehaviour
             }
             else if (GameManager.Instance.Stars > 1)
             {
-                // Two stars light star2 and star3, not star1 and star2.
+                star1.color = Color.white;
                 star2.color = Color.white;
-                star3.color = Color.white;
             }
             else if (GameManager.Instance.Stars > 0)
             {

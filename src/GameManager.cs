@@ -30,7 +30,10 @@ public class GameManager : MonoBehaviour
             Instance = this;
         }
 
-        levelInfo = new List<LevelInfo>();
+        // Progress saved by UnlockLevel is read back, so levels won stay open on a new start.
+        levelInfo = PlayerPrefs.HasKey("LevelData")
+            ? JsonConvert.DeserializeObject<List<LevelInfo>>(PlayerPrefs.GetString("LevelData"))
+            : new List<LevelInfo>();
     }
 
 

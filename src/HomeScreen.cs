@@ -87,6 +87,7 @@ public class HomeScreen : MonoBehaviour
     }
     public void OnPlay()
     {
+        LevelScreen.SetActive(true);
     }
     public void OnShowLeaderboard()
     {

@@ -18,6 +18,27 @@ public class LevelData : MonoBehaviour {
 
     public bool IsLocked = true;
 
+    /// <summary>
+    /// Takes this level's saved progress, if any, then shows its number, the lock while locked and
+    /// one filled star image per star earned.
+    /// </summary>
+    void Start()
+    {
+        LevelInfo info = GameManager.Instance.levelInfo.Find(x => x.LevelNo == LevelNo);
+        if (info != null)
+        {
+            IsLocked = info.IsLocked;
+            Stars = info.Stars;
+        }
+
+        txtLevelNo.GetComponent<Text>().text = LevelNo.ToString();
+        Lock.SetActive(IsLocked);
+        for (int i = 0; i < Stars && i < Img_Stars.Length; i++)
+        {
+            Img_Stars[i].sprite = FilledStar;
+        }
+    }
+
     public void PlayClickSound()
     {
         if (SoundManager.This != null)

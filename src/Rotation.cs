@@ -26,3 +26,10 @@ public class Rotation : MonoBehaviour
         }
     }
 }
+
+public enum RotationAxis
+{
+    Xaxis,
+    Yaxis,
+    Zaxis
+}

@@ -210,3 +210,15 @@ public class ShapeBlock : MonoBehaviour {
     }
 
 }
+
+public enum ShapeType
+{
+    StarterWheel,
+    StraightPath,
+    DoubleVertical,
+    DoubleHorizontal,
+    TopLeft,
+    TopRight,
+    BottomLeft,
+    BottomRight
+}

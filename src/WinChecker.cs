@@ -26,6 +26,8 @@ public class WinChecker : MonoBehaviour {
                 LevelCreator.Instance.player.SetInteger("PlayerWin", 2);
                 LevelCreator.Instance.player.Play("save_and_joy");
 
+                MainScreen.Instance.LevelWinScreen.SetActive(true);
+
 
 
             }

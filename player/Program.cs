@@ -95,8 +95,24 @@ public static class Program
         var levels = UnityEngine.Object.FindObjectsOfType<LevelData>();
         if (levels.Length > 0)
         {
-            Console.WriteLine("levels: " + string.Join(" ", levels.Select(l =>
-                l.LevelNo + (l.Lock.activeSelf ? ":locked" : ":" + l.Img_Stars.Count(s => s.sprite == l.FilledStar) + "*"))));
+            // Open levels show their stars; a run of locked levels reads "3-50:locked".
+            string line = "levels:";
+            for (int i = 0; i < levels.Length; i++)
+            {
+                bool locked = levels[i].Lock.activeSelf;
+                if (locked && i > 0 && levels[i - 1].Lock.activeSelf)
+                {
+                    continue;
+                }
+                int last = i;
+                while (locked && last + 1 < levels.Length && levels[last + 1].Lock.activeSelf)
+                {
+                    last++;
+                }
+                line += " " + levels[i].LevelNo + (last > i ? "-" + levels[last].LevelNo : "") + ":"
+                    + (locked ? "locked" : levels[i].Img_Stars.Count(s => s.sprite == levels[i].FilledStar) + "*");
+            }
+            Console.WriteLine(line);
         }
         var creator = UnityEngine.Object.FindObjectsOfType<LevelCreator>().FirstOrDefault();
         if (creator != null)

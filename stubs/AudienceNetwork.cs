@@ -86,8 +86,7 @@ namespace AudienceNetwork
                 return false;
             }
             loaded = false;
-            Engine.Print("[ad] Audience Network interstitial " + placementId);
-            Engine.After(null, 0, () =>
+            Engine.ShowAd("Audience Network interstitial " + placementId, () =>
             {
                 InterstitialAdWillLogImpression?.Invoke();
                 InterstitialAdDidClose?.Invoke();
@@ -136,8 +135,7 @@ namespace AudienceNetwork
                 return false;
             }
             loaded = false;
-            Engine.Print("[ad] Audience Network rewarded video " + placementId);
-            Engine.After(null, 0, () =>
+            Engine.ShowAd("Audience Network rewarded video " + placementId, () =>
             {
                 RewardedVideoAdWillLogImpression?.Invoke();
                 RewardedVideoAdDidSucceed?.Invoke();

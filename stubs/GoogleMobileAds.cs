@@ -86,9 +86,12 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class InterstitialAd
+    /// <summary>
+    /// What the interstitial and the rewarded video share: a load fills at once, and a show raises
+    /// opening, what the kind adds, then closed.
+    /// </summary>
+    public abstract class FullScreenAd
     {
-        readonly string adUnitId;
         bool loaded;
 
         public event EventHandler<EventArgs> OnAdLoaded;
@@ -97,12 +100,7 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 
-        public InterstitialAd(string adUnitId)
-        {
-            this.adUnitId = adUnitId;
-        }
-
-        public void LoadAd(AdRequest request)
+        protected void Fill()
         {
             loaded = true;
             OnAdLoaded?.Invoke(this, EventArgs.Empty);
@@ -113,27 +111,46 @@ namespace GoogleMobileAds.Api
             return loaded;
         }
 
-        public void Show()
+        protected void Present(string line, Action watched)
         {
             if (!loaded)
             {
                 return;
             }
             loaded = false;
-            Engine.Print("[ad] AdMob interstitial " + adUnitId);
-            Engine.After(null, 0, () =>
+            Engine.ShowAd(line, () =>
             {
                 OnAdOpening?.Invoke(this, EventArgs.Empty);
+                watched();
                 OnAdClosed?.Invoke(this, EventArgs.Empty);
             });
         }
     }
 
-    public class RewardBasedVideoAd
+    public class InterstitialAd : FullScreenAd
+    {
+        readonly string adUnitId;
+
+        public InterstitialAd(string adUnitId)
+        {
+            this.adUnitId = adUnitId;
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            Fill();
+        }
+
+        public void Show()
+        {
+            Present("AdMob interstitial " + adUnitId, () => { });
+        }
+    }
+
+    public class RewardBasedVideoAd : FullScreenAd
     {
         static RewardBasedVideoAd instance = new RewardBasedVideoAd();
         string adUnitId;
-        bool loaded;
 
         static RewardBasedVideoAd()
         {
@@ -145,40 +162,21 @@ namespace GoogleMobileAds.Api
             get { return instance; }
         }
 
-        public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdStarted;
         public event EventHandler<Reward> OnAdRewarded;
-        public event EventHandler<EventArgs> OnAdClosed;
-        public event EventHandler<EventArgs> OnAdLeavingApplication;
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
             this.adUnitId = adUnitId;
-            loaded = true;
-            OnAdLoaded?.Invoke(this, EventArgs.Empty);
-        }
-
-        public bool IsLoaded()
-        {
-            return loaded;
+            Fill();
         }
 
         public void Show()
         {
-            if (!loaded)
+            Present("AdMob rewarded video " + adUnitId, () =>
             {
-                return;
-            }
-            loaded = false;
-            Engine.Print("[ad] AdMob rewarded video " + adUnitId);
-            Engine.After(null, 0, () =>
-            {
-                OnAdOpening?.Invoke(this, EventArgs.Empty);
                 OnAdStarted?.Invoke(this, EventArgs.Empty);
                 OnAdRewarded?.Invoke(this, new Reward { Type = "move", Amount = 1 });
-                OnAdClosed?.Invoke(this, EventArgs.Empty);
             });
         }
     }

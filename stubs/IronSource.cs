@@ -64,8 +64,7 @@ public class IronSource
             return;
         }
         interstitialReady = false;
-        Engine.Print("[ad] ironSource interstitial");
-        Engine.After(null, 0, () =>
+        Engine.ShowAd("ironSource interstitial", () =>
         {
             IronSourceEvents.onInterstitialAdOpenedEvent?.Invoke();
             IronSourceEvents.onInterstitialAdShowSucceededEvent?.Invoke();
@@ -85,8 +84,7 @@ public class IronSource
             return;
         }
         rewardedAvailable = false;
-        Engine.Print("[ad] ironSource rewarded video");
-        Engine.After(null, 0, () =>
+        Engine.ShowAd("ironSource rewarded video", () =>
         {
             IronSourceEvents.onRewardedVideoAvailabilityChangedEvent?.Invoke(false);
             IronSourceEvents.onRewardedVideoAdOpenedEvent?.Invoke();

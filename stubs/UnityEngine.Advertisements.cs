@@ -37,8 +37,7 @@ namespace UnityEngine.Advertisements
 
         public static void Show(string placementId, ShowOptions options = null)
         {
-            Engine.Print("[ad] Unity Ads " + placementId);
-            Engine.After(null, 0, () => options?.resultCallback?.Invoke(ShowResult.Finished));
+            Engine.ShowAd("Unity Ads " + placementId, () => options?.resultCallback?.Invoke(ShowResult.Finished));
         }
     }
 }

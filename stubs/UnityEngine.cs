@@ -10,6 +10,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 using UnityEngine.SceneManagement;
 using UnityEngine.SocialPlatforms;
@@ -277,6 +278,16 @@ namespace UnityEngine
             }
             Guard(() => method.Invoke(target, method.GetParameters().Length == 0 ? null : args));
             return true;
+        }
+
+        /// <summary>
+        /// Prints an ad that is shown and raises its callbacks on the next frame, once the user has
+        /// watched it.
+        /// </summary>
+        internal static void ShowAd(string line, Action callbacks)
+        {
+            Print("[ad] " + line);
+            After(null, 0, callbacks);
         }
 
         internal static void After(Object owner, double seconds, Action action)
@@ -1282,7 +1293,11 @@ namespace UnityEngine
         public static void Save()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(Engine.PrefsPath));
-            File.WriteAllText(Engine.PrefsPath, JsonSerializer.Serialize(keys));
+            File.WriteAllText(Engine.PrefsPath, JsonSerializer.Serialize(keys, new JsonSerializerOptions
+            {
+                Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
+                WriteIndented = true
+            }));
         }
 
         public static bool HasKey(string key)

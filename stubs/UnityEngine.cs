@@ -25,7 +25,8 @@ namespace UnityEngine
     {
         public const float Step = 0.02f;
         public static string PrefsPath = Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "GearsIsland3D", "PlayerPrefs.json");
+            Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify),
+            "GearsIsland3D", "PlayerPrefs.json");
         public static bool QuitRequested;
 
         internal static readonly List<GameObject> Objects = new List<GameObject>();
@@ -139,7 +140,6 @@ namespace UnityEngine
             frame++;
             Time.deltaTime = Step * Time.timeScale;
             time += Time.deltaTime;
-            Time.time = (float)time;
 
             Resume(r => r.Wait is WaitForFixedUpdate);
             foreach (var b in Behaviours.ToArray())
@@ -212,7 +212,6 @@ namespace UnityEngine
             QuitRequested = false;
             Time.timeScale = 1;
             Time.deltaTime = 0;
-            Time.time = 0;
             Resetting?.Invoke();
             PlayerPrefs.Load();
         }
@@ -590,11 +589,6 @@ namespace UnityEngine
             return RuntimeHelpers.GetHashCode(this);
         }
 
-        public override string ToString()
-        {
-            return name;
-        }
-
         public static void Destroy(Object obj)
         {
             Engine.Destroy(obj);
@@ -635,11 +629,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return own; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
         }
 
         public bool activeSelf { get; internal set; } = true;
@@ -742,7 +731,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Vector3 place;
         Vector3 scale = Vector3.one;
@@ -773,11 +762,6 @@ namespace UnityEngine
             get { return up; }
         }
 
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
         public void SetParent(Transform newParent)
         {
             if (up != null)
@@ -799,11 +783,6 @@ namespace UnityEngine
         public void Rotate(float xAngle, float yAngle, float zAngle)
         {
             eulerAngles = angles + new Vector3(xAngle, yAngle, zAngle);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return children.GetEnumerator();
         }
 
         static float Wrap(float angle)
@@ -898,17 +877,13 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool mute;
-        public bool isPlaying { get; private set; }
-
         public void Play()
         {
-            isPlaying = true;
             Sound(clip);
         }
 
         public void Stop()
         {
-            isPlaying = false;
         }
 
         public void PlayOneShot(AudioClip sound)
@@ -939,11 +914,6 @@ namespace UnityEngine
         public void SetInteger(string name, int value)
         {
             integers[name] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            return integers.TryGetValue(name, out int value) ? value : 0;
         }
 
         public void Play(string stateName)
@@ -1186,7 +1156,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float time { get; internal set; }
         public static float timeScale { get; set; } = 1;
     }
 

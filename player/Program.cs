@@ -30,7 +30,8 @@ public static class Program
     }
 
     /// <summary>
-    /// wait S, key escape, click OBJECT METHOD, drag R_C R_C or look. Each input takes one frame.
+    /// wait S, key escape, click OBJECT METHOD, drag R_C R_C or look. A key or a click takes one
+    /// frame, a drag one frame for each touch event.
     /// </summary>
     public static void Run(string line)
     {

@@ -55,6 +55,7 @@ public static class Scenes
         {
             panel.AddComponent<PlaySound>();
         }
+        Panels.RemoveAll(p => !p);
         Panels.Add(panel);
         return panel;
     }
@@ -78,7 +79,6 @@ public static class Scenes
 
     static void BuildLoading()
     {
-        Panels.RemoveAll(p => !p);
         var keeper = Make("GameManager");
         var manager = keeper.AddComponent<GameManager>();
         manager.Loading = Panel("Loading", keeper.transform, false);
@@ -110,7 +110,6 @@ public static class Scenes
 
     static void BuildHome()
     {
-        Panels.RemoveAll(p => !p);
         var home = Add<HomeScreen>("HomeScreen");
         var root = home.transform;
 
@@ -139,7 +138,6 @@ public static class Scenes
 
     static void BuildMain()
     {
-        Panels.RemoveAll(p => !p);
         Add<Camera>("Main Camera");
 
         var screen = Add<MainScreen>("MainScreen");

@@ -54,56 +54,74 @@ namespace AudienceNetwork
         }
     }
 
-    public class InterstitialAd
+    /// <summary>
+    /// What the interstitial and the rewarded video share: a load fills at once, and a show of a
+    /// loaded ad raises what the kind reports, then stays unloaded until the next load.
+    /// </summary>
+    public abstract class FullScreenAd
     {
-        readonly string placementId;
+        readonly string line;
         bool loaded;
 
-        public Action InterstitialAdDidLoad { get; set; }
-        public Action<string> InterstitialAdDidFailWithError { get; set; }
-        public Action InterstitialAdWillLogImpression { get; set; }
-        public Action InterstitialAdDidClose { get; set; }
-
-        public InterstitialAd(string placementId)
+        protected FullScreenAd(string line)
         {
-            this.placementId = placementId;
+            this.line = line;
         }
 
         public void Register(GameObject gameObject)
         {
         }
 
-        public void LoadAd()
+        public void Dispose()
         {
-            loaded = true;
-            InterstitialAdDidLoad?.Invoke();
         }
 
-        public bool Show()
+        protected void Fill(Action didLoad)
+        {
+            loaded = true;
+            didLoad?.Invoke();
+        }
+
+        protected bool Present(Action watched)
         {
             if (!loaded)
             {
                 return false;
             }
             loaded = false;
-            Engine.ShowAd("Audience Network interstitial " + placementId, () =>
+            Engine.ShowAd(line, watched);
+            return true;
+        }
+    }
+
+    public class InterstitialAd : FullScreenAd
+    {
+        public Action InterstitialAdDidLoad { get; set; }
+        public Action<string> InterstitialAdDidFailWithError { get; set; }
+        public Action InterstitialAdWillLogImpression { get; set; }
+        public Action InterstitialAdDidClose { get; set; }
+
+        public InterstitialAd(string placementId) : base("Audience Network interstitial " + placementId)
+        {
+        }
+
+        public void LoadAd()
+        {
+            Fill(InterstitialAdDidLoad);
+        }
+
+        public bool Show()
+        {
+            return Present(() =>
             {
                 InterstitialAdWillLogImpression?.Invoke();
                 InterstitialAdDidClose?.Invoke();
             });
-            return true;
-        }
-
-        public void Dispose()
-        {
         }
     }
 
-    public class RewardedVideoAd
+    public class RewardedVideoAd : FullScreenAd
     {
-        readonly string placementId;
-        bool loaded;
-
         public Action RewardedVideoAdDidLoad { get; set; }
         public Action<string> RewardedVideoAdDidFailWithError { get; set; }
         public Action RewardedVideoAdWillLogImpression { get; set; }
@@ -113,39 +131,23 @@ namespace AudienceNetwork
         public Action RewardedVideoAdDidClose { get; set; }
         public Action rewardedVideoAdActivityDestroyed { get; set; }
 
-        public RewardedVideoAd(string placementId, RewardData rewardData = null)
-        {
-            this.placementId = placementId;
-        }
-
-        public void Register(GameObject gameObject)
+        public RewardedVideoAd(string placementId, RewardData rewardData = null) : base("Audience Network rewarded video " + placementId)
         {
         }
 
         public void LoadAd()
         {
-            loaded = true;
-            RewardedVideoAdDidLoad?.Invoke();
+            Fill(RewardedVideoAdDidLoad);
         }
 
         public bool Show()
         {
-            if (!loaded)
-            {
-                return false;
-            }
-            loaded = false;
-            Engine.ShowAd("Audience Network rewarded video " + placementId, () =>
+            return Present(() =>
             {
                 RewardedVideoAdWillLogImpression?.Invoke();
                 RewardedVideoAdDidSucceed?.Invoke();
                 RewardedVideoAdDidClose?.Invoke();
             });
-            return true;
-        }
-
-        public void Dispose()
-        {
         }
     }
 }

@@ -38,6 +38,7 @@ namespace UnityEngine
         static readonly List<Timer> timers = new List<Timer>();
         static readonly List<Routine> routines = new List<Routine>();
         static readonly List<Object> doomed = new List<Object>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static string nextScene;
         static AsyncOperation nextLoad;
         static bool building, inFrame;
@@ -256,6 +257,15 @@ namespace UnityEngine
 
         static MethodInfo Find(Type type, string name, int parameters)
         {
+            if (!methods.TryGetValue((type, name, parameters), out var found))
+            {
+                found = methods[(type, name, parameters)] = Lookup(type, name, parameters);
+            }
+            return found;
+        }
+
+        static MethodInfo Lookup(Type type, string name, int parameters)
+        {
             for (; type != null && type != typeof(MonoBehaviour); type = type.BaseType)
             {
                 var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
@@ -402,11 +412,6 @@ namespace UnityEngine
                     Deactivate(child.gameObject);
                 }
             }
-        }
-
-        internal static void Register(GameObject go)
-        {
-            Objects.Add(go);
         }
 
         internal static void Destroy(Object target)
@@ -623,7 +628,7 @@ namespace UnityEngine
         {
             this.name = name;
             own = (Transform)AddComponent(typeof(Transform));
-            Engine.Register(this);
+            Engine.Objects.Add(this);
         }
 
         public Transform transform

@@ -76,11 +76,6 @@ public abstract class GameTest : IDisposable
         return LevelCreator.Instance.GetBlock(cell[0] - '0', cell[2] - '0').child.direction;
     }
 
-    protected static GameObject Find(string name)
-    {
-        return GameObject.Find(name);
-    }
-
     public void Dispose()
     {
         Console.SetOut(console);

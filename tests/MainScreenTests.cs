@@ -66,7 +66,7 @@ public class MainScreenTests : GameTest
     {
         Play("00000 00000 00000 00100 10000");
         Run("wait 1");
-        var decoration = Find("WaterWheel").transform;
+        var decoration = GameObject.Find("WaterWheel").transform;
         float spun = decoration.eulerAngles.x;
         var still = LevelCreator.Instance.GetBlock(4, 0).child.OneWheel.transform.eulerAngles.z;
         float turning = LevelCreator.Instance.GetBlock(3, 2).child.OneWheel.transform.eulerAngles.z;

@@ -30,8 +30,8 @@ public static class Program
     }
 
     /// <summary>
-    /// wait S, key escape, click OBJECT METHOD, drag R_C R_C or look. A key or a click takes one
-    /// frame, a drag one frame for each touch event.
+    /// wait S, key escape, click OBJECT METHOD, drag R_C R_C, open PANEL, close PANEL or look. A
+    /// key, a click, an open or a close takes one frame, a drag one frame for each touch event.
     /// </summary>
     public static void Run(string line)
     {
@@ -65,13 +65,25 @@ public static class Program
         {
             EasyTouch.Drag(Cell(words[1]), Cell(words[2]));
         }
+        else if ((words[0] == "open" || words[0] == "close") && words.Length == 2)
+        {
+            // A button wired in the scene straight to SetActive on one of its panels.
+            var panel = Scenes.Panels.FirstOrDefault(p => p && p.name == words[1]);
+            if (panel == null)
+            {
+                Console.WriteLine("no panel " + words[1] + " in " + SceneManager.GetActiveScene().name);
+                return;
+            }
+            panel.SetActive(words[0] == "open");
+            Engine.Frame();
+        }
         else if (words[0] == "look")
         {
             Look();
         }
         else
         {
-            Console.WriteLine("commands: wait S | key escape | click OBJECT METHOD | drag R_C R_C | look");
+            Console.WriteLine("commands: wait S | key escape | click OBJECT METHOD | drag R_C R_C | open PANEL | close PANEL | look");
         }
     }
 
@@ -87,6 +99,15 @@ public static class Program
         foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.transform.parent == null || !t.transform.parent.GetComponent<LevelData>()))
         {
             Console.WriteLine("text " + text.name + ": " + text.text);
+        }
+        foreach (var scroll in UnityEngine.Object.FindObjectsOfType<ScrollSnapRect>())
+        {
+            Console.WriteLine(scroll.name + " page: " + scroll.page);
+        }
+        if (SoundManager.This)
+        {
+            Console.WriteLine("music: " + (SoundManager.This.Music.mute ? "muted" : "playing")
+                + ", water wheel: " + (SoundManager.This.WaterWheel.mute ? "muted" : "playing"));
         }
         foreach (var dialog in UnityEngine.Object.FindObjectsOfType<DialogManager>().Where(d => d.star1 != null))
         {

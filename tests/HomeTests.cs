@@ -117,7 +117,7 @@ public class HomeTests : GameTest
         var howTo = HomeScreen.Instance.HowtoPlayScreen;
         var scroll = howTo.GetComponent<ScrollSnapRect>();
         scroll.SetPage(2);
-        howTo.SetActive(true);
+        Run("open HowToPlay");
         Run("wait 0.06");
         Assert.Equal(2, scroll.page);
         Run("wait 0.06");

@@ -89,7 +89,7 @@ public class A_FullScreenAd : MonoBehaviour
     public void HandleOnAdClosed(object sender, System.EventArgs args)
     {
         // Each shown interstitial is single-use, so a new one is requested once it closes.
-        LoadFullScreenAd();
+        RequestInterstitial();
 
     }
 

@@ -65,8 +65,8 @@ public class AdManager : MonoBehaviour
         if (AllowAds())
         {
             SetLocalPriority();
-            // Delayed by one second; the four requests below block the main thread because they
-            // use synchronous WebRequest calls.
+            // Delayed by one second; the four requests below do not hold up the frames, and each
+            // applies its answer when it arrives.
             Invoke("CallApi", 1);
         }
     }
@@ -90,7 +90,7 @@ public class AdManager : MonoBehaviour
     /// missing an expected key throws KeyNotFoundException, which the catch turns into a plain
     /// LoadAllAds call.
     /// </summary>
-    public void GetAdvertisementIds()
+    public async void GetAdvertisementIds()
     {
         try
         {
@@ -100,7 +100,7 @@ public class AdManager : MonoBehaviour
             requestObjPost.ContentType = "application/json";
             requestObjPost.Method = "GET";
 
-            HttpWebResponse responseObjPost = requestObjPost.GetResponse() as HttpWebResponse;
+            HttpWebResponse responseObjPost = await requestObjPost.GetResponseAsync() as HttpWebResponse;
             // An empty CharacterSet falls back to UTF-8; otherwise the server-declared charset is
             // used.
             System.Text.Encoding encoding = responseObjPost.CharacterSet == string.Empty
@@ -110,7 +110,7 @@ public class AdManager : MonoBehaviour
             using (var streamResponse = responseObjPost.GetResponseStream())
             {
                 var reader = new System.IO.StreamReader(streamResponse, encoding);
-                string stringResult = reader.ReadToEnd();
+                string stringResult = await reader.ReadToEndAsync();
 
                 // Success is judged by the text "true" appearing anywhere in the body, not by
                 // parsing a status field.
@@ -184,7 +184,7 @@ public class AdManager : MonoBehaviour
     /// Replaces the banner priority list only when the response has an "ads" object; on failure the
     /// cached list stays in use.
     /// </summary>
-    public void GetBannerAdPriority()
+    public async void GetBannerAdPriority()
     {
         try
         {
@@ -194,7 +194,7 @@ public class AdManager : MonoBehaviour
             requestObjPost.ContentType = "application/json";
             requestObjPost.Method = "GET";
 
-            HttpWebResponse responseObjPost = requestObjPost.GetResponse() as HttpWebResponse;
+            HttpWebResponse responseObjPost = await requestObjPost.GetResponseAsync() as HttpWebResponse;
             System.Text.Encoding encoding = responseObjPost.CharacterSet == string.Empty
                 ? System.Text.Encoding.UTF8
                 : System.Text.Encoding.GetEncoding(responseObjPost.CharacterSet);
@@ -202,7 +202,7 @@ public class AdManager : MonoBehaviour
             using (var streamResponse = responseObjPost.GetResponseStream())
             {
                 var reader = new System.IO.StreamReader(streamResponse, encoding);
-                string stringResult = reader.ReadToEnd();
+                string stringResult = await reader.ReadToEndAsync();
 
                 if (stringResult.Contains("true"))
                 {
@@ -234,7 +234,7 @@ public class AdManager : MonoBehaviour
     /// <summary>
     /// Same flow as GetBannerAdPriority, for interstitials.
     /// </summary>
-    public void GetFullScreenAdPriority()
+    public async void GetFullScreenAdPriority()
     {
         try
         {
@@ -244,7 +244,7 @@ public class AdManager : MonoBehaviour
             requestObjPost.ContentType = "application/json";
             requestObjPost.Method = "GET";
 
-            HttpWebResponse responseObjPost = requestObjPost.GetResponse() as HttpWebResponse;
+            HttpWebResponse responseObjPost = await requestObjPost.GetResponseAsync() as HttpWebResponse;
             System.Text.Encoding encoding = responseObjPost.CharacterSet == string.Empty
                 ? System.Text.Encoding.UTF8
                 : System.Text.Encoding.GetEncoding(responseObjPost.CharacterSet);
@@ -252,7 +252,7 @@ public class AdManager : MonoBehaviour
             using (var streamResponse = responseObjPost.GetResponseStream())
             {
                 var reader = new System.IO.StreamReader(streamResponse, encoding);
-                string stringResult = reader.ReadToEnd();
+                string stringResult = await reader.ReadToEndAsync();
 
                 if (stringResult.Contains("true"))
                 {
@@ -281,7 +281,7 @@ public class AdManager : MonoBehaviour
     /// <summary>
     /// Same flow as GetBannerAdPriority, for rewarded videos.
     /// </summary>
-    public void GetRewardedAdPriority()
+    public async void GetRewardedAdPriority()
     {
         try
         {
@@ -291,7 +291,7 @@ public class AdManager : MonoBehaviour
             requestObjPost.ContentType = "application/json";
             requestObjPost.Method = "GET";
 
-            HttpWebResponse responseObjPost = requestObjPost.GetResponse() as HttpWebResponse;
+            HttpWebResponse responseObjPost = await requestObjPost.GetResponseAsync() as HttpWebResponse;
             System.Text.Encoding encoding = responseObjPost.CharacterSet == string.Empty
                 ? System.Text.Encoding.UTF8
                 : System.Text.Encoding.GetEncoding(responseObjPost.CharacterSet);
@@ -299,7 +299,7 @@ public class AdManager : MonoBehaviour
             using (var streamResponse = responseObjPost.GetResponseStream())
             {
                 var reader = new System.IO.StreamReader(streamResponse, encoding);
-                string stringResult = reader.ReadToEnd();
+                string stringResult = await reader.ReadToEndAsync();
                 if (stringResult.Contains("true"))
                 {
                     Dictionary<string, Dictionary<string, string>> dictAds =

@@ -18,11 +18,15 @@ public class F_FullScreenAd : MonoBehaviour
     }
 
     /// <summary>
-    /// Builds a fresh ad object, wires its callbacks and starts a load. The close callback calls
-    /// this again, so a new ad starts loading after each one is shown.
+    /// Disposes the previous ad object, builds a fresh one, wires its callbacks and starts a load.
+    /// The close callback calls this again, so a new ad starts loading after each one is shown.
     /// </summary>
     public void LoadInterstitial()
     {
+        if (interstitialAd != null)
+        {
+            interstitialAd.Dispose();
+        }
         interstitialAd = new InterstitialAd(StaticAdsString.F_InterstitialId);
         interstitialAd.Register(this.gameObject);
 

@@ -23,12 +23,15 @@ public class F_RewardBaseAd : MonoBehaviour
     }
 
     /// <summary>
-    /// Builds a fresh ad object, wires its callbacks and starts a load. The close callback calls
-    /// this again, so a new ad starts loading after each one is shown.
+    /// Disposes the previous ad object, builds a fresh one, wires its callbacks and starts a load.
+    /// The close callback calls this again, so a new ad starts loading after each one is shown.
     /// </summary>
     public void LoadRewardedVideo()
     {
-        rewardedVideoAd = new RewardedVideoAd(StaticAdsString.F_RewardedId);
+        if (rewardedVideoAd != null)
+        {
+            rewardedVideoAd.Dispose();
+        }
 
         RewardData rewardData = new RewardData()
         {
@@ -36,7 +39,7 @@ public class F_RewardBaseAd : MonoBehaviour
             Currency = "REWARD_ID"
         };
 
-        RewardedVideoAd rewardedVideoAdWithData = new RewardedVideoAd(StaticAdsString.F_RewardedId, rewardData);
+        rewardedVideoAd = new RewardedVideoAd(StaticAdsString.F_RewardedId, rewardData);
         rewardedVideoAd.Register(this.gameObject);
 
         // Set delegates for get callback

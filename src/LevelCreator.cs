@@ -686,6 +686,7 @@ public class LevelCreator : MonoBehaviour
                         {
                             SoundManager.This.HeartBeat.Stop();
                         }
+                        CancelInvoke("PlayHeartBeat");
 
                         // On a loss, minusRemainLoader lets Update drain the rest of the bar.
                         if (endBlock.direction < 0)
@@ -819,7 +820,7 @@ public class LevelCreator : MonoBehaviour
 
     /// <summary>
     /// Spends one move only when minusMoves is set, and the count never goes below 0. If the last
-    /// move is spent without the end block turning forward, the timer stops and the out-of-moves
+    /// move is spent without the end block turning, the timer stops and the out-of-moves
     /// screen, its sound and an interstitial ad are shown.
     /// </summary>
     public void SetMoves(bool minusMoves)
@@ -834,7 +835,7 @@ public class LevelCreator : MonoBehaviour
             Moves = Moves < 0 ? 0 : Moves;
             txtMoves.text = Moves.ToString();
 
-            if (Moves <= 0 && endBlock.direction <= 0)
+            if (Moves <= 0 && endBlock.direction == 0)
             {
                 coolingDown = false;
                 MainScreen.Instance.OutOfMoveScreen.SetActive(true);
@@ -862,7 +863,7 @@ public class LevelCreator : MonoBehaviour
         {
             // With no moves left, any further call only shows the screen again, without the sound
             // or the ad.
-            if (endBlock.direction <= 0)
+            if (endBlock.direction == 0)
             {
                 MainScreen.Instance.OutOfMoveScreen.SetActive(true);
             }
@@ -921,19 +922,19 @@ public class LevelCreator : MonoBehaviour
             // any panel checked in IsPause is open.
             Loader.fillAmount -= 1.0f / waitTime * Time.deltaTime;
 
-            // Compares the value rounded to two decimals, so it matches on every frame the bar
-            // reads 0.66 at that rounding, not just one frame. Stars grey out from index 0, while
-            // a win lights them from index 2, so index 2 is the last star kept.
-            if (Loader.fillAmount.ToString("F") == "0.66")
+            // Matches on every frame from the one the bar reads 0.66 rounded to two decimals,
+            // however far a frame moves it, and likewise for 0.33. Stars grey out from index 0,
+            // while a win lights them from index 2, so index 2 is the last star kept.
+            if (Loader.fillAmount < 0.665f)
             {
                 StarEffects[0].GetComponent<Image>().sprite = BlankStar;
             }
-            else if(Loader.fillAmount.ToString("F") == "0.33")
+            if (Loader.fillAmount < 0.335f)
             {
                 StarEffects[1].GetComponent<Image>().sprite = BlankStar;
 
                 // remainOneStar makes the heartbeat start only once per level, one second after
-                // the bar first reads 0.33.
+                // the bar first reads 0.33, unless the level is decided before then.
                 if (SoundManager.This != null && !remainOneStar)
                 {
                     remainOneStar = true;

@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads (AdMob) plug-in: every load fills at once; a shown ad is
-// printed and raises its callbacks on the next frame, then stays unloaded until the next load.
+// printed and raises its callbacks on the next frame, then stays unloaded until the next load. An
+// interstitial is single-use: once shown, it loads no more.
 using System;
 using UnityEngine;
 
@@ -130,6 +131,7 @@ namespace GoogleMobileAds.Api
     public class InterstitialAd : FullScreenAd
     {
         readonly string adUnitId;
+        bool shown;
 
         public InterstitialAd(string adUnitId)
         {
@@ -138,11 +140,15 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            Fill();
+            if (!shown)
+            {
+                Fill();
+            }
         }
 
         public void Show()
         {
+            shown = shown || IsLoaded();
             Present("AdMob interstitial " + adUnitId, () => { });
         }
     }

@@ -4,7 +4,9 @@
 // what a player would see or hear is printed to standard output.
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -12,6 +14,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text.Encodings.Web;
 using System.Text.Json;
+using System.Threading;
 using UnityEngine.SceneManagement;
 using UnityEngine.SocialPlatforms;
 
@@ -47,12 +50,16 @@ namespace UnityEngine
         static double time;
         static KeyCode key;
         static int keyFrame = -1;
+        static MainThread mainThread = new MainThread();
+        static readonly Stopwatch clock = Stopwatch.StartNew();
+        static double lastFrame;
 
         class Timer
         {
             public Object Owner;
             public double Due;
             public long Order;
+            public string Name;
             public Action Action;
         }
 
@@ -137,6 +144,15 @@ namespace UnityEngine
 
         public static void Frame()
         {
+            // While an async method of the game waits, frames take their step in real time, as on
+            // a device.
+            if (mainThread.Waiting > 0)
+            {
+                Thread.Sleep(TimeSpan.FromSeconds(Math.Max(0, lastFrame + Step - clock.Elapsed.TotalSeconds)));
+            }
+            lastFrame = clock.Elapsed.TotalSeconds;
+            var outside = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(mainThread);
             inFrame = true;
             frame++;
             Time.deltaTime = Step * Time.timeScale;
@@ -158,10 +174,10 @@ namespace UnityEngine
                     Call(b, "Update");
                 }
             }
+            mainThread.Run();
             foreach (var t in timers.Where(t => t.Due <= time + 1e-6).OrderBy(t => t.Due).ThenBy(t => t.Order).ToArray())
             {
-                timers.Remove(t);
-                if (t.Owner is null || !t.Owner.destroyed)
+                if (timers.Remove(t) && (t.Owner is null || !t.Owner.destroyed))
                 {
                     Guard(t.Action);
                 }
@@ -182,6 +198,7 @@ namespace UnityEngine
                 nextScene = null;
                 Load(name);
             }
+            SynchronizationContext.SetSynchronizationContext(outside);
         }
 
         /// <summary>
@@ -209,6 +226,7 @@ namespace UnityEngine
             frame = 0;
             time = 0;
             keyFrame = -1;
+            mainThread = new MainThread();
             ActiveScene = "";
             QuitRequested = false;
             Time.timeScale = 1;
@@ -299,9 +317,9 @@ namespace UnityEngine
             After(null, 0, callbacks);
         }
 
-        internal static void After(Object owner, double seconds, Action action)
+        internal static void After(Object owner, double seconds, Action action, string name = null)
         {
-            timers.Add(new Timer { Owner = owner, Due = time + seconds, Order = sequence++, Action = action });
+            timers.Add(new Timer { Owner = owner, Due = time + seconds, Order = sequence++, Name = name, Action = action });
         }
 
         internal static void Invoke(MonoBehaviour owner, string name, float seconds)
@@ -312,7 +330,12 @@ namespace UnityEngine
                 {
                     Debug.LogError("Trying to Invoke method: " + owner.GetType().Name + "." + name + " couldn't be called.");
                 }
-            });
+            }, name);
+        }
+
+        internal static void CancelInvoke(MonoBehaviour owner, string name)
+        {
+            timers.RemoveAll(t => ReferenceEquals(t.Owner, owner) && t.Name == name);
         }
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator body)
@@ -321,6 +344,44 @@ namespace UnityEngine
             routines.Add(routine);
             Advance(routine);
             return new Coroutine();
+        }
+
+        /// <summary>
+        /// Unity's main-thread synchronization context: what an async method of the game goes on
+        /// with after an await runs on the frame loop, after the behaviours' Update.
+        /// </summary>
+        class MainThread : SynchronizationContext
+        {
+            readonly ConcurrentQueue<(SendOrPostCallback, object)> posted = new ConcurrentQueue<(SendOrPostCallback, object)>();
+            int waiting;
+
+            public int Waiting
+            {
+                get { return Volatile.Read(ref waiting); }
+            }
+
+            public override void Post(SendOrPostCallback callback, object state)
+            {
+                posted.Enqueue((callback, state));
+            }
+
+            public override void OperationStarted()
+            {
+                Interlocked.Increment(ref waiting);
+            }
+
+            public override void OperationCompleted()
+            {
+                Interlocked.Decrement(ref waiting);
+            }
+
+            public void Run()
+            {
+                for (int count = posted.Count; count > 0 && posted.TryDequeue(out var item); count--)
+                {
+                    Guard(() => item.Item1(item.Item2));
+                }
+            }
         }
 
         static void Advance(Routine r)
@@ -834,6 +895,11 @@ namespace UnityEngine
         public void Invoke(string methodName, float time)
         {
             Engine.Invoke(this, methodName, time);
+        }
+
+        public void CancelInvoke(string methodName)
+        {
+            Engine.CancelInvoke(this, methodName);
         }
 
         public Coroutine StartCoroutine(IEnumerator routine)

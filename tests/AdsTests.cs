@@ -48,7 +48,10 @@ public class AdsTests : GameTest, IDisposable
         Serve("admob fan", "fan", "iron admob");
         Run("wait 0.9");
         Assert.Equal("iron fan admob unity3d fan", List(AdManager._Instance.AdsProvider_BannerAd));
-        Run("wait 0.2");
+        // The requests leave 1.02 s after start and the frame goes on without their answers.
+        Run("wait 0.12");
+        Assert.NotEqual("a-b", StaticAdsString.A_BannerId);
+        Run("wait 0.1");
         Assert.Equal(("a-b", "f-i", "u-g", "i-k"), (StaticAdsString.A_BannerId, StaticAdsString.F_InterstitialId, StaticAdsString.U_GameID, StaticAdsString.IS_AppKey));
         Assert.Equal("admob fan", List(AdManager._Instance.AdsProvider_BannerAd));
         Assert.Equal("fan", List(AdManager._Instance.AdsProvider_FullscreenAd));

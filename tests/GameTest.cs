@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -14,6 +15,7 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
     static readonly string Prefs = Path.Combine(Path.GetTempPath(), "gears-island-tests", "PlayerPrefs.json");
+    static readonly (FieldInfo, object)[] AdIds = typeof(StaticAdsString).GetFields().Select(f => (f, f.GetValue(null))).ToArray();
     readonly TextWriter console = Console.Out;
     protected readonly StringWriter Output = new StringWriter();
 
@@ -32,7 +34,10 @@ public abstract class GameTest : IDisposable
     protected void Launch()
     {
         Engine.Reset();
-        typeof(StaticAdsString).TypeInitializer.Invoke(null, null);
+        foreach (var (field, value) in AdIds)
+        {
+            field.SetValue(null, value);
+        }
         Program.Start();
     }
 

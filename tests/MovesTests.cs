@@ -28,6 +28,13 @@ public class MovesTests : GameTest
         Assert.Equal(1, LevelCreator.Instance.endBlock.direction);
         Assert.False(MainScreen.Instance.OutOfMoveScreen.activeSelf);
 
+        // Nor does a loss on the last move.
+        Play("00000 10000 00100 00100 00000", moves: 1, rotation: -1);
+        string lost = Run("wait 0.6", "drag 1_0 1_2", "wait 0.1");
+        Assert.Equal(-1, LevelCreator.Instance.endBlock.direction);
+        Assert.False(MainScreen.Instance.OutOfMoveScreen.activeSelf);
+        Assert.DoesNotContain("[ad] ", lost);
+
         // With no moves at all, a drop shows the screen again, without the sound or the ad.
         Play("00000 10000 00100 00100 00000", moves: 0);
         string none = Run("wait 0.6", "drag 1_0 1_1", "wait 0.1");

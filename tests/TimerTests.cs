@@ -50,12 +50,13 @@ public class TimerTests : GameTest
     [Fact]
     public void StarsFollowTheBarAtTheWinAndLightTheWinScreen()
     {
-        foreach (var (wait, stars) in new[] { (0.6f, 3), (5.5f, 2), (8.5f, 1) })
+        foreach (var (wait, stars) in new[] { (0.6f, 3), (5.5f, 2), (7.5f, 1) })
         {
             Play("00000 10000 00100 00100 00000", timer: 10);
             Run("wait " + wait, "drag 1_0 1_2");
             Assert.Equal(stars, GameManager.Instance.Stars);
-            Run("wait 1.2");
+            // A win before the heartbeat, due 1 s after the bar passes 0.33, keeps it silent.
+            Assert.DoesNotContain("HeartBeat", Run("wait 1.2"));
             var dialog = MainScreen.Instance.LevelWinScreen.GetComponent<DialogManager>();
             Assert.True(dialog.gameObject.activeSelf);
             Assert.Equal(stars, new[] { dialog.star1, dialog.star2, dialog.star3 }.Count(s => s.color == Color.white));

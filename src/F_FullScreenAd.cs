@@ -40,7 +40,6 @@ public class F_FullScreenAd : MonoBehaviour
         };
         interstitialAd.InterstitialAdDidClose = delegate ()
         {
-            interstitialAd.Dispose();
             LoadInterstitial();
         };
 

@@ -20,7 +20,7 @@ public class A_BannerAd : MonoBehaviour
     {
         // The old banner is destroyed before a new one is created, so only one BannerView exists
         // at a time.
-        HidebannerAd();
+        HideBannerAd();
         AdSize adSize = new AdSize(340, 50);
         bannerView = new BannerView(StaticAdsString.A_BannerId, adSize, AdPosition.Bottom);
         //Called when an ad request has successfully loaded.
@@ -73,7 +73,7 @@ public class A_BannerAd : MonoBehaviour
     {
     }
 
-    public void HidebannerAd()
+    public void HideBannerAd()
     {
         if (bannerView != null)
         {

@@ -96,18 +96,18 @@ public class AdManager : MonoBehaviour
         {
             string url = "https://ads-config.example/gears/android/v2/ids.json";
 
-            WebRequest requestObjPost = WebRequest.Create(url);
-            requestObjPost.ContentType = "application/json";
-            requestObjPost.Method = "GET";
+            WebRequest request = WebRequest.Create(url);
+            request.ContentType = "application/json";
+            request.Method = "GET";
 
-            HttpWebResponse responseObjPost = await requestObjPost.GetResponseAsync() as HttpWebResponse;
+            HttpWebResponse response = await request.GetResponseAsync() as HttpWebResponse;
             // An empty CharacterSet falls back to UTF-8; otherwise the server-declared charset is
             // used.
-            System.Text.Encoding encoding = responseObjPost.CharacterSet == string.Empty
+            System.Text.Encoding encoding = response.CharacterSet == string.Empty
                 ? System.Text.Encoding.UTF8
-                : System.Text.Encoding.GetEncoding(responseObjPost.CharacterSet);
+                : System.Text.Encoding.GetEncoding(response.CharacterSet);
 
-            using (var streamResponse = responseObjPost.GetResponseStream())
+            using (var streamResponse = response.GetResponseStream())
             {
                 var reader = new System.IO.StreamReader(streamResponse, encoding);
                 string stringResult = await reader.ReadToEndAsync();
@@ -190,16 +190,16 @@ public class AdManager : MonoBehaviour
         {
             string url = "https://ads-config.example/gears/android/v2/banner.json";
 
-            WebRequest requestObjPost = WebRequest.Create(url);
-            requestObjPost.ContentType = "application/json";
-            requestObjPost.Method = "GET";
+            WebRequest request = WebRequest.Create(url);
+            request.ContentType = "application/json";
+            request.Method = "GET";
 
-            HttpWebResponse responseObjPost = await requestObjPost.GetResponseAsync() as HttpWebResponse;
-            System.Text.Encoding encoding = responseObjPost.CharacterSet == string.Empty
+            HttpWebResponse response = await request.GetResponseAsync() as HttpWebResponse;
+            System.Text.Encoding encoding = response.CharacterSet == string.Empty
                 ? System.Text.Encoding.UTF8
-                : System.Text.Encoding.GetEncoding(responseObjPost.CharacterSet);
+                : System.Text.Encoding.GetEncoding(response.CharacterSet);
 
-            using (var streamResponse = responseObjPost.GetResponseStream())
+            using (var streamResponse = response.GetResponseStream())
             {
                 var reader = new System.IO.StreamReader(streamResponse, encoding);
                 string stringResult = await reader.ReadToEndAsync();
@@ -240,16 +240,16 @@ public class AdManager : MonoBehaviour
         {
             string url = "https://ads-config.example/gears/android/v2/interstitial.json";
 
-            WebRequest requestObjPost = WebRequest.Create(url);
-            requestObjPost.ContentType = "application/json";
-            requestObjPost.Method = "GET";
+            WebRequest request = WebRequest.Create(url);
+            request.ContentType = "application/json";
+            request.Method = "GET";
 
-            HttpWebResponse responseObjPost = await requestObjPost.GetResponseAsync() as HttpWebResponse;
-            System.Text.Encoding encoding = responseObjPost.CharacterSet == string.Empty
+            HttpWebResponse response = await request.GetResponseAsync() as HttpWebResponse;
+            System.Text.Encoding encoding = response.CharacterSet == string.Empty
                 ? System.Text.Encoding.UTF8
-                : System.Text.Encoding.GetEncoding(responseObjPost.CharacterSet);
+                : System.Text.Encoding.GetEncoding(response.CharacterSet);
 
-            using (var streamResponse = responseObjPost.GetResponseStream())
+            using (var streamResponse = response.GetResponseStream())
             {
                 var reader = new System.IO.StreamReader(streamResponse, encoding);
                 string stringResult = await reader.ReadToEndAsync();
@@ -287,16 +287,16 @@ public class AdManager : MonoBehaviour
         {
             string url = "https://ads-config.example/gears/android/v2/rewarded.json";
 
-            WebRequest requestObjPost = WebRequest.Create(url);
-            requestObjPost.ContentType = "application/json";
-            requestObjPost.Method = "GET";
+            WebRequest request = WebRequest.Create(url);
+            request.ContentType = "application/json";
+            request.Method = "GET";
 
-            HttpWebResponse responseObjPost = await requestObjPost.GetResponseAsync() as HttpWebResponse;
-            System.Text.Encoding encoding = responseObjPost.CharacterSet == string.Empty
+            HttpWebResponse response = await request.GetResponseAsync() as HttpWebResponse;
+            System.Text.Encoding encoding = response.CharacterSet == string.Empty
                 ? System.Text.Encoding.UTF8
-                : System.Text.Encoding.GetEncoding(responseObjPost.CharacterSet);
+                : System.Text.Encoding.GetEncoding(response.CharacterSet);
 
-            using (var streamResponse = responseObjPost.GetResponseStream())
+            using (var streamResponse = response.GetResponseStream())
             {
                 var reader = new System.IO.StreamReader(streamResponse, encoding);
                 string stringResult = await reader.ReadToEndAsync();
@@ -591,15 +591,15 @@ public class AdManager : MonoBehaviour
     /// </summary>
     private string GetValueByIndex(Dictionary<string, string> dict, int index)
     {
-        int index2 = 0;
+        int position = 0;
         foreach (KeyValuePair<string, string> item in dict)
         {
-            if (index2 == index)
+            if (position == index)
             {
                 return item.Value;
             }
 
-            index2++;
+            position++;
         }
 
         return null;

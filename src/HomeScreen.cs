@@ -93,7 +93,7 @@ public class HomeScreen : MonoBehaviour
     {
         if (SocialScript.Instance != null)
         {
-            SocialScript.Instance.ShowLeadersboard();
+            SocialScript.Instance.ShowLeaderboard();
         }
     }
     public void OnShowAchievement()

@@ -87,14 +87,14 @@ public class LevelCreator : MonoBehaviour
         Resources.UnloadUnusedAssets();
         // Level files are text assets under Resources/Levels. For example, level 3 loads
         // Levels/Level3.
-        var WeatherInfo = Resources.Load("Levels/Level" + currentLevel) as TextAsset;
+        var levelFile = Resources.Load("Levels/Level" + currentLevel) as TextAsset;
 
-        if (WeatherInfo == null)
+        if (levelFile == null)
         {
-            WeatherInfo = Resources.Load("Levels/Level" + currentLevel) as TextAsset;
+            levelFile = Resources.Load("Levels/Level" + currentLevel) as TextAsset;
         }
 
-        ReadLevelTXT(WeatherInfo.text);
+        ReadLevelTXT(levelFile.text);
     }
 
     private void ReadLevelTXT(string levelText)
@@ -715,7 +715,7 @@ public class LevelCreator : MonoBehaviour
                             }
                             // The star effects start 0.1 s later and then follow one another 0.3 s
                             // apart.
-                            StartCoroutine(ShowStartEffect(GameManager.Instance.Stars));
+                            StartCoroutine(ShowStarEffect(GameManager.Instance.Stars));
                         }
 
                         // The camera moves 0.8 s after the result, for both a win and a loss.
@@ -744,7 +744,7 @@ public class LevelCreator : MonoBehaviour
     /// <summary>
     /// Lights the earned stars from index 2 down, each with its own sound, 0.3 s apart.
     /// </summary>
-    IEnumerator ShowStartEffect(int stars)
+    IEnumerator ShowStarEffect(int stars)
     {
         yield return new WaitForSeconds(0.1f);
         

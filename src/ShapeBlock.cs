@@ -10,7 +10,7 @@ public class ShapeBlock : MonoBehaviour {
     public Block Parent;
     Block closestObject;
 
-    Vector3 LastParent;
+    Vector3 LastPosition;
 
     int lastRotationDir;
 
@@ -71,7 +71,7 @@ public class ShapeBlock : MonoBehaviour {
             Parent.child = null;
             direction = 0;
 
-            LastParent = transform.position;
+            LastPosition = transform.position;
 
             Vector3 position = gesture.GetTouchToWorldPoint(gesture.pickedObject.transform.position);
             // The offset between touch and block keeps the block from jumping to the finger.
@@ -95,13 +95,13 @@ public class ShapeBlock : MonoBehaviour {
         if (gesture.pickedObject == gameObject)
         {
             Vector3 position = gesture.GetTouchToWorldPoint(gesture.pickedObject.transform.position);
-            Vector3 MovePostion = position - deltaPosition;
+            Vector3 MovePosition = position - deltaPosition;
             // Lifted to height 2 while dragging and clamped to the board: x in [-1.5, 3.3], z in
             // [-1.8, 3].
-            MovePostion = new Vector3(MovePostion.x, 2f, MovePostion.z);
+            MovePosition = new Vector3(MovePosition.x, 2f, MovePosition.z);
 
-            float x = Mathf.Clamp(MovePostion.x, -1.5f, 3.3f);
-            float z = Mathf.Clamp(MovePostion.z, -1.8f, 3);
+            float x = Mathf.Clamp(MovePosition.x, -1.5f, 3.3f);
+            float z = Mathf.Clamp(MovePosition.z, -1.8f, 3);
             transform.position = new Vector3(x, 2f, z);
 
             closestObject = GetClosestObject();
@@ -113,7 +113,7 @@ public class ShapeBlock : MonoBehaviour {
         if (gesture.pickedObject == gameObject)
         {
             // An empty nearest cell takes the block at height 0.5. An occupied one sends it back
-            // to LastParent with its old direction.
+            // to LastPosition with its old direction.
             if (!closestObject.IsFilled)
             {
                 transform.position = new Vector3(closestObject.transform.position.x, 0.5f, closestObject.transform.position.z);
@@ -123,7 +123,7 @@ public class ShapeBlock : MonoBehaviour {
                 Parent = closestObject;
                 // A new cell passes true as the second argument to CheckGearRotation and plays
                 // sound 4. The same cell passes false and plays sound 5.
-                if (LastParent != transform.position)
+                if (LastPosition != transform.position)
                 {
                     LevelCreator.Instance.CheckGearRotation(false, true);
                     if (SoundManager.This != null)
@@ -142,7 +142,7 @@ public class ShapeBlock : MonoBehaviour {
             }
             else
             {
-                transform.position = new Vector3(LastParent.x, 0.5f, LastParent.z);
+                transform.position = new Vector3(LastPosition.x, 0.5f, LastPosition.z);
                 direction = lastRotationDir;
                 Parent.IsFilled = true;
                 Parent.child = this;
@@ -153,7 +153,7 @@ public class ShapeBlock : MonoBehaviour {
             }
         }
 
-        LastParent = transform.position;
+        LastPosition = transform.position;
     }
 
 

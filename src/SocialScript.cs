@@ -10,7 +10,7 @@ public class SocialScript : MonoBehaviour {
 
     public static SocialScript Instance;
 
-    string leadersboardID, ach_1, ach_2, ach_3, ach_4, ach_5;
+    string leaderboardID, ach_1, ach_2, ach_3, ach_4, ach_5;
 
     void Start()
     {
@@ -18,7 +18,7 @@ public class SocialScript : MonoBehaviour {
 
         DontDestroyOnLoad(gameObject);
 
-        leadersboardID = "YOUR_LEADERBOARD_ID";
+        leaderboardID = "YOUR_LEADERBOARD_ID";
 
         ach_1 = "YOUR_ACHIEVEMENT_ID_1";
         ach_2 = "YOUR_ACHIEVEMENT_ID_2";
@@ -62,7 +62,7 @@ public class SocialScript : MonoBehaviour {
         });
     }
 
-    public void ShowLeadersboard()
+    public void ShowLeaderboard()
     {
         Social.ShowLeaderboardUI();
     }
@@ -72,7 +72,7 @@ public class SocialScript : MonoBehaviour {
     /// </summary>
     public void ReportScore(int score)
     {
-        Social.ReportScore(score, leadersboardID, (bool success) =>
+        Social.ReportScore(score, leaderboardID, (bool success) =>
         {
             if (success)
             {
@@ -93,7 +93,7 @@ public class SocialScript : MonoBehaviour {
     /// <summary>
     /// Reporting 100 progress unlocks the achievement at once.
     /// </summary>
-    public void UnloackAchievement(string achievementId)
+    public void UnlockAchievement(string achievementId)
     {
         Social.ReportProgress(achievementId, 100.0f, (bool success) =>
         {
@@ -115,23 +115,23 @@ public class SocialScript : MonoBehaviour {
     {
         if(levelNo == 10)
         {
-            UnloackAchievement(ach_1);
+            UnlockAchievement(ach_1);
         }
         else if(levelNo == 20)
         {
-            UnloackAchievement(ach_2);
+            UnlockAchievement(ach_2);
         }
         else if (levelNo == 30)
         {
-            UnloackAchievement(ach_3);
+            UnlockAchievement(ach_3);
         }
         else if (levelNo == 40)
         {
-            UnloackAchievement(ach_4);
+            UnlockAchievement(ach_4);
         }
         else if (levelNo == 50)
         {
-            UnloackAchievement(ach_5);
+            UnlockAchievement(ach_5);
         }
 
     }

@@ -89,10 +89,7 @@ public class A_RewardedAd : MonoBehaviour
 
     public void HandleRewardBasedVideoRewarded(object sender, Reward args)
     {
-        string type = args.Type;
-        double amount = args.Amount;
-        // The reward type and amount from the network are read but ignored; the game decides the
-        // reward.
+        // The reward type and amount from the network are ignored; the game decides the reward.
         LevelCreator.Instance.GiveReward();
 
     }

@@ -694,13 +694,11 @@ public class AdManager : MonoBehaviour
 
     private string ConvertDictToString(Dictionary<string, string> dict)
     {
-        var str = JsonConvert.SerializeObject(dict);
-        return str;
+        return JsonConvert.SerializeObject(dict);
     }
 
     private Dictionary<string, string> ConvertStringToDict(string str)
     {
-        var dict = JsonConvert.DeserializeObject<Dictionary<string, string>>(str);
-        return dict;
+        return JsonConvert.DeserializeObject<Dictionary<string, string>>(str);
     }
 }

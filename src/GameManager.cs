@@ -60,11 +60,7 @@ public class GameManager : MonoBehaviour
 
 
 
-        if (levelInfo.Exists(x => x.LevelNo == levelNo + 1))
-        {
-            LevelInfo data = levelInfo.Find(x => x.LevelNo == levelNo + 1);
-        }
-        else
+        if (!levelInfo.Exists(x => x.LevelNo == levelNo + 1))
         {
             LevelInfo data = new LevelInfo();
             data.LevelNo = levelNo + 1;

@@ -155,9 +155,7 @@ public class HomeScreen : MonoBehaviour
         // The texture is freed once the PNG bytes are on disk, since only the file is passed on.
         Destroy(ss);
 
-        string appUrl = string.Empty;
-
-        appUrl = "https://play.google.com/store/apps/details?id=" + Application.identifier;
+        string appUrl = "https://play.google.com/store/apps/details?id=" + Application.identifier;
 
         new NativeShare().AddFile(filePath)
             .SetTitle("Share")

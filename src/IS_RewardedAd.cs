@@ -42,7 +42,6 @@ public class IS_RewardedAd : MonoBehaviour
     void RewardedVideoAvailabilityChangedEvent(bool available)
     {
         // Availability is not kept. ShowRewarded asks the SDK directly each time.
-        bool rewardedVideoAvailability = available;
     }
     // Invoked when the video ad starts playing.
     void RewardedVideoAdStartedEvent()

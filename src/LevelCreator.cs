@@ -231,10 +231,10 @@ public class LevelCreator : MonoBehaviour
                     int row = int.Parse(name.Split('_')[0]);
                     int col = int.Parse(name.Split('_')[1]);
 
-                    Block TopItem = GetTopItem(row, col) != null ? GetTopItem(row, col) : null;
-                    Block LeftItem = GetLeftItem(row, col) != null ? GetLeftItem(row, col) : null;
-                    Block RightItem = GetRightItem(row, col) != null ? GetRightItem(row, col) : null;
-                    Block BottomItem = GetBottomItem(row, col) != null ? GetBottomItem(row, col) : null;
+                    Block TopItem = GetTopItem(row, col);
+                    Block LeftItem = GetLeftItem(row, col);
+                    Block RightItem = GetRightItem(row, col);
+                    Block BottomItem = GetBottomItem(row, col);
 
                     // Each rule below gives a neighbour either the same direction as this piece or
                     // the opposite one. The opposite form always writes -1 or 1, while the same
@@ -574,8 +574,7 @@ public class LevelCreator : MonoBehaviour
         row = row - 1;
         if (row >= 0 && GetBlock(row, col) != null)
         {
-            Block target = GetBlock(row, col);
-            return target;
+            return GetBlock(row, col);
         }
         else
         {
@@ -588,8 +587,7 @@ public class LevelCreator : MonoBehaviour
         row = row + 1;
         if (row < 5 && GetBlock(row, col) != null)
         {
-            Block target = GetBlock(row, col);
-            return target;
+            return GetBlock(row, col);
         }
         else
         {
@@ -602,8 +600,7 @@ public class LevelCreator : MonoBehaviour
         col = col - 1;
         if (col >= 0 && GetBlock(row, col) != null)
         {
-            Block target = GetBlock(row, col);
-            return target;
+            return GetBlock(row, col);
         }
         else
         {
@@ -616,8 +613,7 @@ public class LevelCreator : MonoBehaviour
         col = col + 1;
         if (col < 5 && GetBlock(row, col) != null)
         {
-            Block target = GetBlock(row, col);
-            return target;
+            return GetBlock(row, col);
         }
         else
         {

@@ -53,8 +53,6 @@ namespace GoogleMobileAds.Api
 
     public class Reward : EventArgs
     {
-        public string Type;
-        public double Amount;
     }
 
     public class BannerView
@@ -182,7 +180,7 @@ namespace GoogleMobileAds.Api
             Present("AdMob rewarded video " + adUnitId, () =>
             {
                 OnAdStarted?.Invoke(this, EventArgs.Empty);
-                OnAdRewarded?.Invoke(this, new Reward { Type = "move", Amount = 1 });
+                OnAdRewarded?.Invoke(this, new Reward());
             });
         }
     }
